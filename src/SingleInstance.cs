@@ -1,0 +1,75 @@
+using System;
+using System.Windows.Forms;
+using System.Diagnostics;
+using System.Reflection;
+
+namespace myreminders
+{
+    public sealed class SingleInstance
+    {
+        static readonly string assemblyName = Assembly.GetExecutingAssembly().GetName().Name;
+        const int WM_SHOWWINDOW = 0x18;
+
+        [System.Runtime.InteropServices.DllImport("user32.dll", EntryPoint = "PostThreadMessage")]
+        static extern bool PostThreadMessage(int threadId, int message, int wParam, int lParam);
+
+        SingleInstance() { }
+
+        /// <summary>
+        /// Only one instance runs per assembly name; a second one asks the first to show itself and
+        /// then exits. A lone --systray argument starts hidden.
+        /// </summary>
+        [STAThread()]
+        static void Main(string[] args)
+        {
+            using (ProcessLock processSync = new ProcessLock(assemblyName))
+            {
+                try
+                {
+                    if (processSync.AlreadyExists) SetForeground();
+                    else if (args.Length == 1 &&  args[0] == "--systray") Run(1);
+                    else Run(0);
+                }
+                catch { }
+            }
+        }
+
+        static void SetForeground()  
+        {
+            Process[] active = Process.GetProcessesByName(assemblyName);
+            foreach (Process actProc in active) {
+                // Skips itself; the message goes to every thread of the other process because the
+                // listening thread is not known.
+                if (actProc.Id == Process.GetCurrentProcess().Id)
+                {
+                    continue;
+                }
+                foreach (ProcessThread thread in actProc.Threads) PostThreadMessage(thread.Id, WM_SHOWWINDOW, 0, 0); 
+            }
+        }
+
+        static void Run(int hau)
+        {
+            using (MainForm mainForm = new MainForm(hau))
+            {
+                IMessageFilter tmf = new ThreadMessageFilter(mainForm);
+                Application.AddMessageFilter(tmf);
+                try
+                {
+                    if (hau == 0){
+                        mainForm.WindowState = FormWindowState.Normal;
+                        mainForm.Show();
+                        mainForm.Activate();
+                    }
+                    // Runs without a form, so hiding the window does not end the program.
+                    Application.Run();
+                }
+                finally
+                {
+                    Application.RemoveMessageFilter(tmf);
+                }
+            }
+        }
+    }
+
+}
