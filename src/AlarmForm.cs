@@ -240,6 +240,15 @@ namespace myreminders
 			}
 		}
 
+		private void AlarmForm_MouseDown(object sender, System.Windows.Forms.MouseEventArgs e)
+		{
+			if(e.Button == MouseButtons.Left)
+			{
+				mouseOffset = new Point(-e.X, -e.Y);
+				isMouseDown = true;
+			}
+		}
+
 		private void AlarmForm_MouseUp(object sender, System.Windows.Forms.MouseEventArgs e)
 		{
 			if(e.Button == MouseButtons.Left)

@@ -659,6 +659,15 @@ namespace myreminders
 			}
 		}
 
+		private void MainForm_MouseDown(object sender, System.Windows.Forms.MouseEventArgs e)
+		{
+			// catch mouse, keeping the cursor's place within the form
+			if(e.Button==MouseButtons.Left) {
+				mouseOffset=new Point(-e.X,-e.Y);
+				isMouseDown=true;
+			}
+		}
+
 		private void MainForm_MouseUp(object sender, System.Windows.Forms.MouseEventArgs e)
 		{
 			// releaes mouse

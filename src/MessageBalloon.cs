@@ -146,6 +146,15 @@ namespace myreminders
         private readonly IntPtr HWND_TOPMOST = new IntPtr(-1);
         #endregion // member variables
 
+        public MessageBalloon(Control parent)
+        {
+            m_parent = parent;
+            m_tool = new MessageTool();
+            // A click in the balloon hides it.
+            m_tool.DeActivate += new DeActivateEventHandler(this.Hide);
+            m_maxWidth = 250;
+        }
+
         ~MessageBalloon()
         {
             this.Dispose(false);
