@@ -168,6 +168,8 @@ namespace myreminders
 			{
 				Value = lastKnownGoodValue;
 				this.Text = lastKnownGoodValue.ToString();
+				// Mono raises no TextChanged when the text returns to a listed value after bad text.
+				OnTextChanged(EventArgs.Empty);
 				return true;
 			}
 			else
@@ -185,6 +187,7 @@ namespace myreminders
 					Value = (TimeBefore)this.SelectedItem;
 					this.Text=Value.ToString();
 				}
+				OnTextChanged(EventArgs.Empty);
 				return false;
 			}
 		}

@@ -197,6 +197,7 @@ namespace myreminders
             Debug.Assert(m_parent.Handle!=System.IntPtr.Zero,"parent hwnd is null","SetToolTip");
             CreateParams cParams =new CreateParams();
             cParams.ClassName=TOOLTIPS_CLASS;
+            cParams.Caption=""; // Mono needs a window text
             cParams.Style=(int) (WS_POPUP |TTS_ALWAYSTIP | TTS_BALLOON | TTS_NOPREFIX |TTS_CLOSE);
             m_tool.CreateHandle(cParams);
             this.ti = new TOOLINFO();
@@ -332,7 +333,9 @@ namespace myreminders
         {
             if( t != null ) t.Stop();
             this.Display( 0 );
-            this.m_tool.DestroyHandle();
+            // Mono destroys only the windows of controls and throws for this one, which is then let go.
+            try { this.m_tool.DestroyHandle(); }
+            catch (InvalidCastException) { this.m_tool.ReleaseHandle(); }
         }
         #endregion // public methods
 

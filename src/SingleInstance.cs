@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Forms;
 using System.Diagnostics;
+using System.IO;
 using System.Reflection;
 
 namespace myreminders
@@ -46,6 +47,20 @@ namespace myreminders
                 }
                 foreach (ProcessThread thread in actProc.Threads) PostThreadMessage(thread.Id, WM_SHOWWINDOW, 0, 0); 
             }
+            // Under Mono another instance goes by its runtime's name and its threads are not listed,
+            // so where there is /proc the instance and its threads are read from there.
+            if (Directory.Exists("/proc"))
+                foreach (string proc in Directory.GetDirectories("/proc"))
+                {
+                    int id;
+                    if (!int.TryParse(Path.GetFileName(proc), out id) || id == Process.GetCurrentProcess().Id) continue;
+                    try
+                    {
+                        if (!File.ReadAllText(proc + "/cmdline").Contains(assemblyName + ".exe")) continue;
+                        foreach (string task in Directory.GetDirectories(proc + "/task")) PostThreadMessage(int.Parse(Path.GetFileName(task)), WM_SHOWWINDOW, 0, 0);
+                    }
+                    catch (IOException) { }
+                }
         }
 
         static void Run(int hau)

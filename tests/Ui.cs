@@ -37,5 +37,11 @@ namespace myreminders.Tests
         {
             o.GetType().GetMethod(handler, Private).Invoke(o, new object[] { null, EventArgs.Empty });
         }
+
+        /// <summary>Raises a control's event as focus moves would, e.g. "OnLeave".</summary>
+        public static void Raise(object control, string onEvent)
+        {
+            typeof(System.Windows.Forms.Control).GetMethod(onEvent, Private).Invoke(control, new object[] { EventArgs.Empty });
+        }
     }
 }
