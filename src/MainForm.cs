@@ -791,6 +791,12 @@ namespace myreminders
 			((System.Data.DataColumnCollection) ds.Tables["reminder"].Columns).Add("Status");
 			((System.Data.DataColumnCollection) ds.Tables["reminder"].Columns).Add("Delete");
 
+			// Set before the grid binds, as Mono lays out its rows then, the new row included.
+			CurrencyManager currencyManager1 = (CurrencyManager)this.BindingContext[ds,"reminder"];
+			((DataView) currencyManager1.List).AllowNew = false; // remove ADD button
+			((DataView) currencyManager1.List).AllowEdit = true; // Allow edits
+			((DataView) currencyManager1.List).AllowDelete = false;
+
 			// connect datagrid to dataset
 			dg.DataSource=ds;
 			dg.DataMember="reminder";
@@ -834,8 +840,6 @@ namespace myreminders
 
 			ts1.GridColumnStyles.AddRange(myColumn);
 
-			dg.TableStyles.Add(ts1);
-
 
 			// DataGridStatusColumn is custom column type to paint status
 			// Add status column
@@ -862,6 +866,8 @@ namespace myreminders
 			// indicator for being clickable
 			cTextbox3.TextBox.Cursor=Cursors.Hand;
 			ts1.GridColumnStyles.Add(cTextbox3);
+			// Added once all its columns are in, so Mono lays out Status and Delete from the start.
+			dg.TableStyles.Add(ts1);
 			
 			// attach events for button
 			dg.MouseDown+=new MouseEventHandler(cTextbox3.HandleMouseDown);
@@ -870,11 +876,6 @@ namespace myreminders
 
 			// recalculate the column size based on the number of columns
 			dg.TableStyles[0].GridColumnStyles[0].Width = 200;
-
-			CurrencyManager currencyManager1 = (CurrencyManager)this.BindingContext[dg.DataSource, dg.DataMember];
-			((DataView) currencyManager1.List).AllowNew = false; // remove ADD button
-			((DataView) currencyManager1.List).AllowEdit = true; // Allow edits
-			((DataView) currencyManager1.List).AllowDelete = false;
 
 			// date picker, time picker and alarm picker, read only columns
 			DataGridTextBoxColumn tb1=(DataGridTextBoxColumn) dg.TableStyles[0].GridColumnStyles["Info"];
@@ -1055,7 +1056,15 @@ namespace myreminders
 			if(tmp.getState().CompareTo("(null)")==0) return;
 			ds.Clear();
 			lastState=(SState) tmp;
-			ds.ReadXml(new StringReader(tmp.getState()));
+			readReminders(new StringReader(tmp.getState()));
+		}
+		private void readReminders(TextReader reader)
+		{
+			// Mono's grid follows a load row by row and, from an empty table, loses its place, so it
+			// is bound again once the rows are in.
+			dg.SetDataBinding(null,"");
+			ds.ReadXml(reader);
+			dg.SetDataBinding(ds,"reminder");
 		}
 		private void alert(string s)
 		{
@@ -1108,7 +1117,7 @@ namespace myreminders
 			StringReader reader=new StringReader(reminder);
 			try 
 			{
-				ds.ReadXml(reader);
+				readReminders(reader);
 				// The row read from the string is appended, so it is always the last row of the
 				// table.
 				updateReminderStatus(ds.Tables[0].Rows.Count - 1);
@@ -1207,7 +1216,7 @@ namespace myreminders
 						SState before=getCurrentState("Import Reminders");
 						saveState(before);
 						ds.Clear();
-						ds.ReadXml(filepath);
+						readReminders(new StringReader(docText));
 						// this will break out of while loop
 						exitloop=true;
 					} else {

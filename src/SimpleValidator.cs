@@ -38,7 +38,9 @@ namespace myreminders
 			
 			// create XmlValidatingReader
             vr=new XmlValidatingReader (strXMLDoc,XmlNodeType.Document,null);
-            vr.XmlResolver=null;
+            // A resolver holding no documents: Mono finds no schema without one, and nothing
+            // external is fetched.
+            vr.XmlResolver=new System.Xml.Resolvers.XmlPreloadedResolver();
 			vr.Schemas.Add (myXmlSchemaCollection);
 
 			// set validation type to Schema

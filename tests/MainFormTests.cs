@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
 using Xunit;
@@ -8,22 +9,6 @@ namespace myreminders.Tests
 {
     public class MainFormTests
     {
-        static DataTable Reminders(MainForm f)
-        {
-            return Ui.Field<DataSet>(f, "ds").Tables["reminder"];
-        }
-
-        static void Add(MainForm f, string info, DateTime when, TimeBefore lead)
-        {
-            Ui.Field<TextBox>(f, "r").Text = info;
-            Ui.Field<DateTimePicker>(f, "dt").Value = when;
-            Ui.Field<DateTimePicker>(f, "dtpTime").Value = when;
-            AlarmCombobox alarmCB = Ui.Field<AlarmCombobox>(f, "alarmCB");
-            alarmCB.Value = lead;
-            alarmCB.Text = lead.ToString();
-            Ui.Click(f, "btnAdd_Click");
-        }
-
         [Fact]
         public void StartShowsTheSeedReminder()
         {
@@ -31,7 +16,17 @@ namespace myreminders.Tests
             using (MainForm f = new MainForm(0))
             {
                 Assert.True(f.Visible);
-                Assert.Equal("Sample reminder", Ui.Field<DataGrid>(f, "dg")[0, 0]);
+                DataGrid dg = Ui.Field<DataGrid>(f, "dg");
+                Assert.Equal("Sample reminder", dg[0, 0]);
+                Assert.Equal("Active", dg[0, 5]);
+                // The delete column paints its button from the start.
+                Rectangle cell = dg.GetCellBounds(0, 6);
+                using (Bitmap shot = new Bitmap(dg.Width, dg.Height))
+                {
+                    dg.DrawToBitmap(shot, new Rectangle(0, 0, dg.Width, dg.Height));
+                    Color button = new Bitmap(typeof(MainForm).Assembly.GetManifestResourceStream("myreminders.Images.btnDelete.bmp")).GetPixel(0, 0);
+                    Assert.Equal(button.ToArgb(), shot.GetPixel(cell.X + cell.Width / 2, cell.Y + cell.Height / 2).ToArgb());
+                }
             }
         }
 
@@ -42,8 +37,8 @@ namespace myreminders.Tests
             DateTime when = DateTime.Today.AddDays(3).AddHours(10).AddMinutes(30);
             using (MainForm f = new MainForm(0))
             {
-                Add(f, "Call Anna", when, new TimeBefore(2, TimeUnit.Hour));
-                DataRow row = Reminders(f).Rows[1];
+                Ui.Add(f, "Call Anna", when, new TimeBefore(2, TimeUnit.Hour));
+                DataRow row = Ui.Reminders(f).Rows[1];
                 Assert.Equal("Call Anna", row["Info"]);
                 Assert.Equal(when.ToString("yyyy-MM-dd"), row["Date"]);
                 Assert.Equal("10:30", row["Time"]);
@@ -53,8 +48,8 @@ namespace myreminders.Tests
             Assert.Contains("<Info>Call Anna</Info>", File.ReadAllText(Ui.RemindersFile(appData)));
             using (MainForm again = new MainForm(0))
             {
-                Assert.Equal(2, Reminders(again).Rows.Count);
-                Assert.Equal("Call Anna", Reminders(again).Rows[1]["Info"]);
+                Assert.Equal(2, Ui.Reminders(again).Rows.Count);
+                Assert.Equal("Call Anna", Ui.Reminders(again).Rows[1]["Info"]);
             }
         }
 
@@ -64,8 +59,8 @@ namespace myreminders.Tests
             Ui.NewAppData();
             using (MainForm f = new MainForm(0))
             {
-                Add(f, "", DateTime.Today.AddDays(2).AddHours(9), new TimeBefore(15, TimeUnit.Minute));
-                Assert.Equal("General Reminder", Reminders(f).Rows[1]["Info"]);
+                Ui.Add(f, "", DateTime.Today.AddDays(2).AddHours(9), new TimeBefore(15, TimeUnit.Minute));
+                Assert.Equal("General Reminder", Ui.Reminders(f).Rows[1]["Info"]);
             }
         }
     }

@@ -1,6 +1,8 @@
 using System;
+using System.Data;
 using System.IO;
 using System.Reflection;
+using System.Windows.Forms;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -35,13 +37,35 @@ namespace myreminders.Tests
 
         public static void Click(object o, string handler)
         {
-            o.GetType().GetMethod(handler, Private).Invoke(o, new object[] { null, EventArgs.Empty });
+            Call(o, handler, null, EventArgs.Empty);
+        }
+
+        public static object Call(object o, string method, params object[] args)
+        {
+            return o.GetType().GetMethod(method, Private).Invoke(o, args);
+        }
+
+        public static DataTable Reminders(MainForm f)
+        {
+            return Field<DataSet>(f, "ds").Tables["reminder"];
+        }
+
+        /// <summary>Fills the new-reminder fields and presses Add.</summary>
+        public static void Add(MainForm f, string info, DateTime when, TimeBefore lead)
+        {
+            Field<TextBox>(f, "r").Text = info;
+            Field<DateTimePicker>(f, "dt").Value = when;
+            Field<DateTimePicker>(f, "dtpTime").Value = when;
+            AlarmCombobox alarmCB = Field<AlarmCombobox>(f, "alarmCB");
+            alarmCB.Value = lead;
+            alarmCB.Text = lead.ToString();
+            Click(f, "btnAdd_Click");
         }
 
         /// <summary>Raises a control's event as focus moves would, e.g. "OnLeave".</summary>
         public static void Raise(object control, string onEvent)
         {
-            typeof(System.Windows.Forms.Control).GetMethod(onEvent, Private).Invoke(control, new object[] { EventArgs.Empty });
+            typeof(Control).GetMethod(onEvent, Private).Invoke(control, new object[] { EventArgs.Empty });
         }
     }
 }
