@@ -9,7 +9,7 @@ namespace myreminders.Tests
     {
         static DataRow ShowSeedAlarm(MainForm f, out AlarmForm af)
         {
-            DataRow seed = Ui.Field<DataSet>(f, "ds").Tables["reminder"].Rows[0];
+            DataRow seed = Ui.Reminders(f).Rows[0];
             af = new AlarmForm();
             af.afShow(DateTime.Parse(seed["Date"] + " " + seed["Time"]), seed["Info"].ToString(), 0, f);
             return seed;
@@ -25,7 +25,7 @@ namespace myreminders.Tests
                 ShowSeedAlarm(f, out af);
                 Assert.Equal("Sample reminder", af.remInfo.Text);
                 Ui.Click(af, "btnOk_Click");
-                Assert.Equal(0, Ui.Field<DataSet>(f, "ds").Tables["reminder"].Rows.Count);
+                Assert.Equal(0, Ui.Reminders(f).Rows.Count);
             }
         }
 
