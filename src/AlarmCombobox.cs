@@ -20,6 +20,7 @@ namespace myreminders
 		/// known yet.
 		/// </summary>
 		private TimeBefore lastKnownGoodValue;
+		private const int WM_KEYDOWN = 0x0100;
 		private MessageBalloon mb;
 		private ArrayList tbOpt;
 		private DateTime _dt;
@@ -139,6 +140,17 @@ namespace myreminders
 				mb.Text = text;
 				mb.ShowHide(3000);
 			}
+		}
+
+		/// <summary>
+		/// The arrow keys step the box. Under Mono a grid the box is laid over would take them first
+		/// and move its current cell.
+		/// </summary>
+		protected override bool ProcessKeyMessage(ref Message m)
+		{
+			if(m.Msg == WM_KEYDOWN && IsInputKey((Keys)m.WParam.ToInt32()))
+				return ProcessKeyEventArgs(ref m);
+			return base.ProcessKeyMessage(ref m);
 		}
 
 		private void MemCombo_Leave(object sender, System.EventArgs e)

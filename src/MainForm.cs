@@ -38,7 +38,7 @@ namespace myreminders
 		private AlarmCombobox alarmCB;
 		private System.Data.DataSet ds;
 		private System.Windows.Forms.TextBox r;
-		private System.Windows.Forms.DateTimePicker dt;
+		private LimitedDateTimePicker dt;
 		private System.Windows.Forms.DataGrid dg;
 		private System.Windows.Forms.Button btnUndo;
 		private System.Windows.Forms.Button btnRedo;
@@ -53,7 +53,7 @@ namespace myreminders
 		private System.Windows.Forms.ToolTip toolTip1;
 		private System.Windows.Forms.Button button1;
 		private System.Windows.Forms.Label labelTimeUntilEvent;
-		private System.Windows.Forms.DateTimePicker dtpTime;
+		private LimitedDateTimePicker dtpTime;
 		private System.Windows.Forms.Button btnExport;
 		private System.Windows.Forms.Button btnDeleteExpired;
 		private System.Windows.Forms.Button btnClose;
@@ -219,7 +219,7 @@ namespace myreminders
 			this.btnClose = new System.Windows.Forms.Button();
 			this.btnAdd = new System.Windows.Forms.Button();
 			this.r = new System.Windows.Forms.TextBox();
-			this.dt = new System.Windows.Forms.DateTimePicker();
+			this.dt = new LimitedDateTimePicker();
 			this.dg = new System.Windows.Forms.DataGrid();
 			this.btnUndo = new System.Windows.Forms.Button();
 			this.btnRedo = new System.Windows.Forms.Button();
@@ -233,7 +233,7 @@ namespace myreminders
 			this.toolTip1 = new System.Windows.Forms.ToolTip(this.components);
             this.btnMinimize = new System.Windows.Forms.Button();
             this.button1 = new System.Windows.Forms.Button();
-			this.dtpTime = new System.Windows.Forms.DateTimePicker();
+			this.dtpTime = new LimitedDateTimePicker();
 			this.labelTimeUntilEvent = new System.Windows.Forms.Label();
 			this.btnExport = new System.Windows.Forms.Button();
 			this.btnDeleteExpired = new System.Windows.Forms.Button();
@@ -721,6 +721,8 @@ namespace myreminders
 		{
 			int c=dg.CurrentCell.ColumnNumber;
 			int r=dg.CurrentCell.RowNumber;
+			// Under Mono the grid's current cell can already be in another column, as on leaving.
+			if(c!=1) return;
 			dgDTPDate.Text=dg[r,c].ToString();
 		}
 		private void dgDTPTime_LostFocus(object sender, System.EventArgs e)
@@ -741,6 +743,7 @@ namespace myreminders
 		{
 			int c=dg.CurrentCell.ColumnNumber;
 			int r=dg.CurrentCell.RowNumber;
+			if(c!=2) return;
 			dgDTPTime.Text=dg[r,c].ToString();
 		}
 	    private void atb_LostFocus(object sender, System.EventArgs e)
@@ -885,7 +888,7 @@ namespace myreminders
 			tb1.TextBox.BorderStyle= System.Windows.Forms.BorderStyle.FixedSingle;
 
 			// *EDIT* the datapicker - BEGIN
-			dgDTPDate=new System.Windows.Forms.DateTimePicker();
+			dgDTPDate=new LimitedDateTimePicker();
 			dgDTPDate.CustomFormat = "yyyy-MM-dd";
 			dgDTPDate.Format = System.Windows.Forms.DateTimePickerFormat.Custom;
 			dgDTPDate.Dock=System.Windows.Forms.DockStyle.Fill;
@@ -898,9 +901,12 @@ namespace myreminders
 			dgDTPDate.Leave+=new EventHandler(dgDTPDate_LostFocus);
 			/// *EDIT* the datepicker - END
 			tb2.TextBox.GotFocus +=new EventHandler(dgTextBoxDate_GotFocus);
+			// Under Mono an arrow key moves the edit box to another row without a new GotFocus, so
+			// each picker also follows the text the grid gives its box.
+			tb2.TextBox.TextChanged +=new EventHandler(dgTextBoxDate_GotFocus);
 
 			// *EDIT* the time picker - START
-			dgDTPTime=new System.Windows.Forms.DateTimePicker();
+			dgDTPTime=new LimitedDateTimePicker();
 			dgDTPTime.CustomFormat = "HH:mm";
 			dgDTPTime.Format = System.Windows.Forms.DateTimePickerFormat.Custom;
 			dgDTPTime.ShowUpDown=true;
@@ -912,6 +918,7 @@ namespace myreminders
 			dgDTPTime.LostFocus+=new EventHandler(dgDTPTime_LostFocus);
 			/// *EDIT* the time picker - END
 			tb3.TextBox.GotFocus +=new EventHandler(dgTextBoxTime_GotFocus);
+			tb3.TextBox.TextChanged +=new EventHandler(dgTextBoxTime_GotFocus);
 
 			// *EDIT* the alarmCB picker - START
 			atb=new AlarmCombobox();
@@ -924,6 +931,7 @@ namespace myreminders
 			atb.Leave+=new EventHandler(atb_LostFocus);
 			/// *EDIT* the alarmed picker - END
 			tb4.TextBox.GotFocus +=new EventHandler(dgTextBoxATB_GotFocus);
+			tb4.TextBox.TextChanged +=new EventHandler(dgTextBoxATB_GotFocus);
 			// any click within the cell will give initial focus to the child
 			// therfore the input box will actually get the focus and simulate edit
 			atb.GotFocus +=new EventHandler(dgTextBoxATB_GotFocus);
@@ -1050,6 +1058,9 @@ namespace myreminders
 		private void updateData(object o)
 		{
 			if(o==null) return;
+			// The cell being edited is ended first, so its edit box and the picker laid over it are
+			// hidden and the cell shows the loaded value.
+			dg.EndEdit(dg.TableStyles[0].GridColumnStyles[dg.CurrentCell.ColumnNumber],dg.CurrentCell.RowNumber,true);
 			SState tmp=(SState) o;
 			// A state captured from an empty table is stored as the "(null)" marker. That marker
 			// is never loaded into the dataset.
@@ -1413,8 +1424,11 @@ namespace myreminders
 		}
 		private void setMinSelectDateTime()
 		{
-			// The event must be at least five minutes in the future.
-			dt.MinDate=DateTime.Now+new TimeSpan(0,5,0);
+			// The event must be at least five minutes in the future, in the whole minutes the pickers
+			// show: a value change that calls this again within the minute sets the same limit.
+			DateTime min=DateTime.Now+new TimeSpan(0,5,0);
+			min=new DateTime(min.Ticks-min.Ticks%TimeSpan.TicksPerMinute);
+			dt.MinDate=min;
 
 			// if the dt datepicker is on a future day, any time is allowed
 			// otherwise min time = current time plus 5 minutes
@@ -1424,7 +1438,7 @@ namespace myreminders
 				dtpTime.MinDate = new DateTime(1900,1,1,0,0,0);
 			}
 			else
-				dtpTime.MinDate = DateTime.Now + new TimeSpan(0,5,0);
+				dtpTime.MinDate = min;
 			
 			labelTimeUntilEvent.Text = getRemainingTime();
 		}

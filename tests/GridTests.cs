@@ -66,6 +66,36 @@ namespace myreminders.Tests
                 Ui.Click(f, "btnUndo_Click");
                 Assert.Equal("1 hours", dg[1, 3]);
                 Assert.Equal("Active", Ui.Reminders(f).Rows[1]["Status"]);
+                // The cell shows the restored lead: its picker is hidden with its edit box.
+                Assert.False(atb.Visible);
+            }
+        }
+
+        [Fact]
+        public void TheGridsPickersShowTheirOwnCellsValue()
+        {
+            Ui.NewAppData();
+            using (MainForm f = new MainForm(0))
+            {
+                Ui.Add(f, "Trip", Soon, new TimeBefore(1, TimeUnit.Hour));
+                DataGrid dg = Ui.Field<DataGrid>(f, "dg");
+                DateTimePicker date = Ui.Field<DateTimePicker>(f, "dgDTPDate");
+                DateTimePicker time = Ui.Field<DateTimePicker>(f, "dgDTPTime");
+                dg.CurrentCell = new DataGridCell(0, 1);
+                dg.CurrentCell = new DataGridCell(1, 1);
+                Assert.Equal(Soon.ToString("yyyy-MM-dd"), date.Text);
+                // Arrow keys step the picker, and the grid keeps its current cell.
+                foreach (Keys key in new Keys[] { Keys.Right, Keys.Right, Keys.Right, Keys.Up })
+                    Ui.Key(date, key);
+                Assert.Equal(new DataGridCell(1, 1), dg.CurrentCell);
+                Assert.Equal(Soon.AddDays(1).ToString("yyyy-MM-dd"), date.Text);
+                // A focus event while the current cell is in another column leaves the pickers alone.
+                dg.CurrentCell = new DataGridCell(0, 0);
+                string dateText = date.Text, timeText = time.Text;
+                Ui.Call(f, "dgTextBoxDate_GotFocus", null, EventArgs.Empty);
+                Ui.Call(f, "dgTextBoxTime_GotFocus", null, EventArgs.Empty);
+                Assert.Equal(dateText, date.Text);
+                Assert.Equal(timeText, time.Text);
             }
         }
 

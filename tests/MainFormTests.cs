@@ -54,6 +54,24 @@ namespace myreminders.Tests
         }
 
         [Fact]
+        public void EventPickersRefuseAMomentLessThanFiveMinutesAhead()
+        {
+            Ui.NewAppData();
+            using (MainForm f = new MainForm(0))
+            {
+                // The time starts at its minimum; its hour, then its minutes, are stepped down.
+                DateTimePicker dtpTime = Ui.Field<DateTimePicker>(f, "dtpTime");
+                foreach (Keys key in new Keys[] { Keys.Right, Keys.Down, Keys.Right, Keys.Down })
+                    Ui.Key(dtpTime, key);
+                Assert.True((DateTime)Ui.Call(f, "getEventDate") >= DateTime.Now.AddMinutes(4));
+                // The date as its calendar sets it, which also sets the limits again.
+                DateTimePicker dt = Ui.Field<DateTimePicker>(f, "dt");
+                dt.Value = DateTime.Now;
+                Assert.True(dt.Value >= DateTime.Now.AddMinutes(4));
+            }
+        }
+
+        [Fact]
         public void AddWithEmptyTextSavesGeneralReminder()
         {
             Ui.NewAppData();

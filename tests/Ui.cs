@@ -62,6 +62,12 @@ namespace myreminders.Tests
             Click(f, "btnAdd_Click");
         }
 
+        /// <summary>Hands a key press to a control's window procedure, as the message loop does.</summary>
+        public static void Key(Control control, Keys key)
+        {
+            Call(control, "WndProc", Message.Create(control.Handle, 0x100, (IntPtr)key, IntPtr.Zero));
+        }
+
         /// <summary>Raises a control's event as focus moves would, e.g. "OnLeave".</summary>
         public static void Raise(object control, string onEvent)
         {
