@@ -1600,6 +1600,11 @@ namespace myreminders
 		{
 			System.Diagnostics.Process p=new System.Diagnostics.Process();
 			p.StartInfo.FileName="http://www.obrezo.com/";
+			// Mono on Linux does not open an address itself: the system's URL opener is handed it.
+			if(Environment.OSVersion.Platform==PlatformID.Unix) {
+				p.StartInfo.Arguments=p.StartInfo.FileName;
+				p.StartInfo.FileName="xdg-open";
+			}
 			p.Start();
 		}
 	}

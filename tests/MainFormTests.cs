@@ -1,7 +1,9 @@
 using System;
 using System.Data;
 using System.Drawing;
+using System.Diagnostics;
 using System.IO;
+using System.Threading;
 using System.Windows.Forms;
 using Xunit;
 
@@ -68,6 +70,31 @@ namespace myreminders.Tests
                 DateTimePicker dt = Ui.Field<DateTimePicker>(f, "dt");
                 dt.Value = DateTime.Now;
                 Assert.True(dt.Value >= DateTime.Now.AddMinutes(4));
+            }
+        }
+
+        [Fact]
+        public void CopyrightLinkHandsTheAddressToTheUrlOpener()
+        {
+            // A stand-in for the system's URL opener, first on PATH, writes down what it is handed.
+            string bin = Ui.NewAppData(), opened = Path.Combine(bin, "opened");
+            File.WriteAllText(Path.Combine(bin, "xdg-open"), "#!/bin/sh\necho \"$@\" > " + opened + ".part && mv " + opened + ".part " + opened + "\n");
+            Process.Start("chmod", "+x " + Path.Combine(bin, "xdg-open")).WaitForExit();
+            string path = Environment.GetEnvironmentVariable("PATH");
+            Environment.SetEnvironmentVariable("PATH", bin + ":" + path);
+            try
+            {
+                using (MainForm f = new MainForm(0))
+                {
+                    LinkLabel link = Ui.Field<LinkLabel>(f, "linkCopyright");
+                    Ui.Call(f, "linkCopyright_LinkClicked", link, new LinkLabelLinkClickedEventArgs(link.Links[0]));
+                }
+                for (int i = 0; i < 50 && !File.Exists(opened); i++) Thread.Sleep(100);
+                Assert.Matches("^http://[^ ]+/$", File.ReadAllText(opened).Trim());
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("PATH", path);
             }
         }
 
