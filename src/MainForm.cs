@@ -205,6 +205,9 @@ namespace myreminders
 			    if (components != null) {
 					components.Dispose();
 				}
+				// Mono's NotifyIcon does not join the container it is given, and its finalizer then
+				// removes the tray icon after the X connection has gone, which holds the exit.
+				notifyIcon1.Dispose();
             }
             base.Dispose( disposing );
             

@@ -99,6 +99,19 @@ namespace myreminders.Tests
         }
 
         [Fact]
+        public void TrayExitSavesAndLetsTheTrayIconGo()
+        {
+            string appData = Ui.NewAppData();
+            MainForm f = new MainForm(0);
+            bool iconGone = false;
+            Ui.Field<NotifyIcon>(f, "notifyIcon1").Disposed += delegate { iconGone = true; };
+            Ui.Click(f, "menuItem1_Click");
+            Assert.True(File.Exists(Ui.RemindersFile(appData)));
+            // Left to its finalizer, the icon held the ended program for some forty seconds.
+            Assert.True(iconGone);
+        }
+
+        [Fact]
         public void AddWithEmptyTextSavesGeneralReminder()
         {
             Ui.NewAppData();
