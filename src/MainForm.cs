@@ -1197,6 +1197,9 @@ namespace myreminders
 			lastOperation="Delete Reminder \"" + dg[r,0] + "\"";
 			SState before=getCurrentState("Delete Reminder \"" + dg[r,0] + "\"");
 			saveState(before);
+			// The grid takes the focus from the edit box its click opened, so that box leaves
+			// while its row still exists.
+			dg.Focus();
 			ds.Tables[0].Rows.RemoveAt(r);
 		}
 

@@ -32,6 +32,25 @@ namespace myreminders.Tests
         }
 
         [Fact]
+        public void DeletingTheLastRowWithItsButtonLeavesTheInfoBoxHarmless()
+        {
+            Ui.NewAppData();
+            using (MainForm f = new MainForm(0))
+            {
+                DataGrid dg = Ui.Field<DataGrid>(f, "dg");
+                // A click on the delete button enters the grid, which opens the Info box, then
+                // moves the current cell to the button.
+                dg.Focus();
+                dg.CurrentCell = new DataGridCell(0, 6);
+                Ui.Call(f, "dgBtnDeleteColumn_CellButtonClicked", null, new DataGridCellButtonClickEventArgs(0, 6));
+                Ui.Field<TextBox>(f, "r").Focus();
+                Assert.Equal("", Infos(f));
+                Ui.Click(f, "btnUndo_Click");
+                Assert.Equal("Sample reminder|Active;", Infos(f));
+            }
+        }
+
+        [Fact]
         public void DeleteExpiredRemovesEveryExpiredRowAndUndoBringsThemBack()
         {
             Ui.NewAppData();
