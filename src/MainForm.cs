@@ -1065,10 +1065,10 @@ namespace myreminders
 			// hidden and the cell shows the loaded value.
 			dg.EndEdit(dg.TableStyles[0].GridColumnStyles[dg.CurrentCell.ColumnNumber],dg.CurrentCell.RowNumber,true);
 			SState tmp=(SState) o;
-			// A state captured from an empty table is stored as the "(null)" marker. That marker
-			// is never loaded into the dataset.
-			if(tmp.getState().CompareTo("(null)")==0) return;
 			ds.Clear();
+			// A state captured from an empty table is stored as the "(null)" marker. Loading it
+			// leaves the table empty.
+			if(tmp.getState().CompareTo("(null)")==0) return;
 			lastState=(SState) tmp;
 			readReminders(new StringReader(tmp.getState()));
 		}

@@ -17,6 +17,18 @@ namespace myreminders.Tests
             return s;
         }
 
+        /// <summary>
+        /// A click on a delete button enters the grid, which opens the current cell's edit box,
+        /// then moves the current cell to the button.
+        /// </summary>
+        static void ClickDelete(MainForm f, int row)
+        {
+            DataGrid dg = Ui.Field<DataGrid>(f, "dg");
+            dg.Focus();
+            dg.CurrentCell = new DataGridCell(row, 6);
+            Ui.Call(f, "dgBtnDeleteColumn_CellButtonClicked", null, new DataGridCellButtonClickEventArgs(row, 6));
+        }
+
         [Fact]
         public void DeleteButtonRemovesTheRowAndUndoBringsItBack()
         {
@@ -37,12 +49,7 @@ namespace myreminders.Tests
             Ui.NewAppData();
             using (MainForm f = new MainForm(0))
             {
-                DataGrid dg = Ui.Field<DataGrid>(f, "dg");
-                // A click on the delete button enters the grid, which opens the Info box, then
-                // moves the current cell to the button.
-                dg.Focus();
-                dg.CurrentCell = new DataGridCell(0, 6);
-                Ui.Call(f, "dgBtnDeleteColumn_CellButtonClicked", null, new DataGridCellButtonClickEventArgs(0, 6));
+                ClickDelete(f, 0);
                 Ui.Field<TextBox>(f, "r").Focus();
                 Assert.Equal("", Infos(f));
                 Ui.Click(f, "btnUndo_Click");
@@ -135,6 +142,19 @@ namespace myreminders.Tests
                 Ui.Click(f, "btnRedo_Click");
                 Assert.Equal("Sample reminder|Active;A|Active;B|Active;", Infos(f));
                 Assert.False(Ui.Field<Button>(f, "btnRedo").Enabled);
+            }
+        }
+
+        [Fact]
+        public void UndoOfAnAddToAnEmptyTableEmptiesItAgain()
+        {
+            Ui.NewAppData();
+            using (MainForm f = new MainForm(0))
+            {
+                ClickDelete(f, 0);
+                Ui.Add(f, "New one", Soon, new TimeBefore(1, TimeUnit.Hour));
+                Ui.Click(f, "btnUndo_Click");
+                Assert.Equal("", Infos(f));
             }
         }
 
