@@ -60,6 +60,8 @@ namespace myreminders
 				remDate.Text = _dt.ToString("'Tomorrow at' HH:mm");
 			mcbAlarmBefore.EventDate = _dt;
 			mcbAlarmBefore.FillTimeBefore();
+			// The box starts on the value it shows: the first listed lead, or one minute.
+			mcbAlarmBefore.tryToSetLastKnownGoodValue();
 			// Snoozing needs at least one minute before the event, the smallest preset. Otherwise
 			// the snooze choice is disabled.
 			if(DateTime.Now + new TimeSpan(0,1,0) >= _dt)

@@ -49,6 +49,21 @@ namespace myreminders.Tests
         }
 
         [Fact]
+        public void RemindAgainWithTheBoxLeftAsShownTakesItsMinute()
+        {
+            Ui.NewAppData();
+            using (MainForm f = new MainForm(0))
+            {
+                AlarmForm af;
+                DataRow seed = ShowSeedAlarm(f, out af);
+                Assert.Equal("1 minute", Ui.Field<AlarmCombobox>(af, "mcbAlarmBefore").Text);
+                Ui.Field<RadioButton>(af, "btnAgain").Checked = true;
+                Ui.Click(af, "btnOk_Click");
+                Assert.Equal("1 minutes", seed["ATB"]);
+            }
+        }
+
+        [Fact]
         public void ManageShowsTheMainWindowWithTheRowSelected()
         {
             Ui.NewAppData();
