@@ -681,6 +681,13 @@ namespace myreminders
 		{
 			// These shortcuts work anywhere on the form because KeyPreview is on. Undo and redo
 			// run only when their buttons are enabled.
+			// Pressed in the grid, a shortcut first takes the focus from the cell being edited, as a
+			// click on a button would, and its key types nothing into that cell. Otherwise the cell's
+			// box stays focused over the reloaded rows, with the text of the row it was opened on.
+			if((e.Modifiers==Keys.Control) && dg.ContainsFocus && (e.KeyCode==Keys.I || e.KeyCode==Keys.E || e.KeyCode==Keys.Z || e.KeyCode==Keys.Y)) {
+				dg.Focus();
+				e.SuppressKeyPress=true;
+			}
 			if((e.Modifiers==Keys.Control) && (e.KeyCode==Keys.I)) btnImport_Click(null,null);
 			if((e.Modifiers==Keys.Control) && (e.KeyCode==Keys.E)) btnExport_Click(null,null);
 			if((e.Modifiers==Keys.Control) && (e.KeyCode==Keys.Z) && (btnUndo.Enabled==true)) btnUndo_Click(null,null);

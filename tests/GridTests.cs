@@ -159,6 +159,25 @@ namespace myreminders.Tests
         }
 
         [Fact]
+        public void CtrlZInAnInfoCellLeavesTheLoadedRowsAlone()
+        {
+            Ui.NewAppData();
+            using (MainForm f = new MainForm(0))
+            {
+                Ui.Add(f, "Two", Soon, new TimeBefore(1, TimeUnit.Hour));
+                DataGrid dg = Ui.Field<DataGrid>(f, "dg");
+                dg.Focus();
+                dg.CurrentCell = new DataGridCell(1, 0);
+                KeyEventArgs ctrlZ = new KeyEventArgs(Keys.Control | Keys.Z);
+                Ui.Call(f, "MainForm_KeyDown", f, ctrlZ);
+                // Its character would reach the Info box, which takes it as typing in a row.
+                Assert.True(ctrlZ.SuppressKeyPress);
+                Ui.Field<TextBox>(f, "r").Focus();
+                Assert.Equal("Sample reminder|Active;", Infos(f));
+            }
+        }
+
+        [Fact]
         public void DiscardReturnsToTheLoadedStateAndCanBeUndone()
         {
             Ui.NewAppData();
