@@ -694,6 +694,19 @@ namespace myreminders
 			if((e.Modifiers==Keys.Control) && (e.KeyCode==Keys.Y) && (btnRedo.Enabled==true)) btnRedo_Click(null,null);
 
 		}
+		/// <summary>
+		/// Mono's grid fails on the keys that move its current cell while it has no rows, so the
+		/// form takes them then: Tab moves on to another control, the others do nothing.
+		/// </summary>
+		protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
+		{
+			Keys k=keyData & Keys.KeyCode;
+			if(dg.ContainsFocus && ds.Tables[0].Rows.Count==0 && (k==Keys.Tab || (k>=Keys.PageUp && k<=Keys.Down))) {
+				if(k==Keys.Tab) SelectNextControl(dg,(keyData & Keys.Shift)==0,true,false,true);
+				return true;
+			}
+			return base.ProcessCmdKey(ref msg,keyData);
+		}
 
 		private void dgTextBoxInfo_Leave(object sender, System.EventArgs e)
 		{

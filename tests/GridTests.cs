@@ -44,12 +44,20 @@ namespace myreminders.Tests
         }
 
         [Fact]
-        public void DeletingTheLastRowWithItsButtonLeavesTheInfoBoxHarmless()
+        public void DeletingTheLastRowWithItsButtonLeavesAnEmptyGridThatTakesKeys()
         {
             Ui.NewAppData();
             using (MainForm f = new MainForm(0))
             {
                 ClickDelete(f, 0);
+                // Keys that move the current cell, then Tab, which moves on to the next control.
+                DataGrid dg = Ui.Field<DataGrid>(f, "dg");
+                foreach (Keys key in new Keys[] { Keys.Right, Keys.End, Keys.Tab })
+                {
+                    Message m = Message.Create(dg.Handle, 0x100, (IntPtr)key, IntPtr.Zero);
+                    Assert.True(dg.PreProcessMessage(ref m));
+                }
+                Assert.NotSame(dg, f.ActiveControl);
                 Ui.Field<TextBox>(f, "r").Focus();
                 Assert.Equal("", Infos(f));
                 Ui.Click(f, "btnUndo_Click");
