@@ -1000,6 +1000,9 @@ namespace myreminders
 			// button1_Click does.
 			if( (i>=0) && (i<ds.Tables[0].Rows.Count) )
 			{
+				// As for the delete button, an edit box open in the grid leaves while its row still
+				// exists.
+				if(dg.Contains(ActiveControl)) dg.Focus();
 				ds.Tables[0].Rows.RemoveAt(i);
 				saveReminders();
 			}

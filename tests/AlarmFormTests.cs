@@ -30,6 +30,24 @@ namespace myreminders.Tests
         }
 
         [Fact]
+        public void ThanksLeavesTheInfoCellBeingEditedOnTheOtherRowsAlone()
+        {
+            Ui.NewAppData();
+            using (MainForm f = new MainForm(0))
+            {
+                Ui.Add(f, "Two", DateTime.Today.AddDays(2), new TimeBefore(1, TimeUnit.Hour));
+                DataGrid dg = Ui.Field<DataGrid>(f, "dg");
+                dg.Focus();
+                dg.CurrentCell = new DataGridCell(0, 0);
+                AlarmForm af;
+                ShowSeedAlarm(f, out af);
+                Ui.Click(af, "btnOk_Click");
+                Ui.Field<TextBox>(f, "r").Focus();
+                Assert.Equal("Two", Ui.Reminders(f).Rows[0]["Info"]);
+            }
+        }
+
+        [Fact]
         public void RemindAgainTakesTheChosenLead()
         {
             Ui.NewAppData();
