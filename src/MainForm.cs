@@ -1222,7 +1222,7 @@ namespace myreminders
 			saveState(before);
 			// The grid takes the focus from the edit box its click opened, so that box leaves
 			// while its row still exists.
-			dg.Focus();
+			if(dg.Contains(ActiveControl)) dg.Focus();
 			ds.Tables[0].Rows.RemoveAt(r);
 		}
 
