@@ -28,9 +28,11 @@ namespace myreminders
 		/// </summary>
 		private System.ComponentModel.Container components = null;
 		private DateTime _dt;
+		// The sound playing now: its array stays pinned until the next sound replaces it.
+		private static GCHandle playingSound;
 
 		[DllImport("Winmm.dll")]
-		public static extern bool PlaySound(byte[] data, IntPtr hMod, uint dwFlags);
+		public static extern bool PlaySound(IntPtr data, IntPtr hMod, uint dwFlags);
 
 		public AlarmForm()
 		{
@@ -281,9 +283,15 @@ namespace myreminders
 			}
 			byte[] bytStr = new byte[str.Length];
 			str.Read(bytStr, 0, (int)str.Length);
+			str.Close();
 			// 5 is SND_ASYNC (1) plus SND_MEMORY (4). The sound plays from the byte array without
-			// blocking the form.
-			PlaySound(bytStr, IntPtr.Zero, 5);
+			// blocking the form, so the array is pinned for as long as it plays; the previous one
+			// is released once this call has stopped its sound.
+			GCHandle previous = playingSound;
+			playingSound = GCHandle.Alloc(bytStr, GCHandleType.Pinned);
+			PlaySound(playingSound.AddrOfPinnedObject(), IntPtr.Zero, 5);
+			if (previous.IsAllocated)
+				previous.Free();
 		}
 	}
 }

@@ -85,7 +85,7 @@ namespace myreminders
 		protected override void Paint(Graphics g, Rectangle Bounds, CurrencyManager Source, int RowNum)
 		{
 			Brush backBrush = new SolidBrush(Color.FromArgb(222,222,222));
-			Brush foreBrush = new SolidBrush(Color.Black);
+			Brush foreBrush = Brushes.Black;
 			// The value text is compared with String.CompareTo, which is culture-sensitive. Only
 			// text equal to "Expired" is drawn in red.
 			String s = GetColumnValueAtRow(Source, RowNum).ToString();
@@ -96,18 +96,22 @@ namespace myreminders
 			g.FillRectangle(backBrush, Bounds.X, Bounds.Y, Bounds.Width, Bounds.Height);
 			Font f = new Font(FontFamily.GenericSansSerif, 8.25f);
 			g.DrawString(s, f, foreBrush, Bounds.X, Bounds.Y);
+			f.Dispose();
+			backBrush.Dispose();
 		}
 
 		protected override void Paint(Graphics g, Rectangle Bounds, CurrencyManager Source, int RowNum, bool AlignToRight)
 		{
 			Brush backBrush = new SolidBrush(Color.FromArgb(222,222,222));
-			Brush foreBrush = new SolidBrush(Color.Black);
+			Brush foreBrush = Brushes.Black;
 			String s = GetColumnValueAtRow(Source, RowNum).ToString();
 			if(s.CompareTo("Expired") == 0)
 				foreBrush = Brushes.Red;
 			g.FillRectangle(backBrush, Bounds.X, Bounds.Y, Bounds.Width, Bounds.Height);
 			Font f = new Font(FontFamily.GenericSansSerif, 8.25f);
 			g.DrawString(s, f, foreBrush, Bounds.X, Bounds.Y);
+			f.Dispose();
+			backBrush.Dispose();
 		}
 
 		protected override void Paint(Graphics g, Rectangle Bounds, CurrencyManager Source, int RowNum, Brush BackBrush, Brush ForeBrush, bool AlignToRight)
@@ -115,13 +119,15 @@ namespace myreminders
 			// The brushes passed in by the grid are replaced, so the grid's own cell colours never
 			// show in this column.
 			BackBrush = new SolidBrush(Color.FromArgb(222,222,222));
-			ForeBrush = new SolidBrush(Color.Black);
+			ForeBrush = Brushes.Black;
 			String s = GetColumnValueAtRow(Source, RowNum).ToString();
 			if(s.CompareTo("Expired") == 0)
 				ForeBrush = Brushes.Red;
 			g.FillRectangle(BackBrush, Bounds.X, Bounds.Y, Bounds.Width, Bounds.Height);
 			Font f = new Font(FontFamily.GenericSansSerif, 8.25f);
 			g.DrawString(s, f, ForeBrush, Bounds.X, Bounds.Y);
+			f.Dispose();
+			BackBrush.Dispose();
 		}
 	}
 }

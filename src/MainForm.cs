@@ -1242,6 +1242,7 @@ namespace myreminders
 					// cache file, does not change as the user adds reminders
 					StreamReader sr=new StreamReader(filepath);
 					string docText=sr.ReadToEnd();
+					sr.Close();
 
 					// Load schema from embedded assembly
 					System.IO.Stream myStream = myAssembly.GetManifestResourceStream("myreminders.reminders.xsd");
@@ -1249,6 +1250,7 @@ namespace myreminders
 					// The document is validated against the schema embedded in the assembly before
 					// anything in the dataset is touched.
 					SimpleValidator sv=new SimpleValidator(docText,myStream);
+					myStream.Close();
 					if(sv.IsValid()) {
 						// Data is valid, load it
 						lastOperation="Import Reminders";

@@ -169,14 +169,14 @@ namespace myreminders
         bool disposed;
         protected virtual void Dispose(bool disposing)
         {
-            // Hide runs at most once, whichever of Dispose or the finalizer comes first.
+            // Hide runs at most once, from Dispose: the finalizer's thread may not touch the timer
+            // or the tool window.
             if(!disposed)
             {
                 if(disposing)
                 {
+                    Hide();
                 }
-                // Free your own state (unmanaged objects).
-                Hide();
             }
             disposed = true;
         }
@@ -229,7 +229,9 @@ namespace myreminders
             IntPtr ititle = Marshal.StringToHGlobalAuto(m_title);
             SendMessage(m_tool.Handle, TTM_SETTITLE, (int)m_titleIcon, ititle);
             this.SetBalloonPosition( this.ti.rect );
-            // Both buffers are freed only after the messages using them have returned.
+            // Both buffers, and the text copied with the struct, are freed only after the messages
+            // using them have returned.
+            Marshal.DestroyStructure( itoolptr, typeof(TOOLINFO) );
             Marshal.FreeHGlobal( itoolptr );
             Marshal.FreeHGlobal( ititle );
         }
@@ -299,6 +301,7 @@ namespace myreminders
             IntPtr itoolptr = Marshal.AllocHGlobal( Marshal.SizeOf( this.ti ) );
             Marshal.StructureToPtr( this.ti, itoolptr, false );
             SendMessage( m_tool.Handle, TTM_TRACKACTIVATE, show, itoolptr );
+            Marshal.DestroyStructure( itoolptr, typeof(TOOLINFO) );
             Marshal.FreeHGlobal( itoolptr );
         }
 

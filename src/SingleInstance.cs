@@ -31,7 +31,8 @@ namespace myreminders
                     else if (args.Length == 1 &&  args[0] == "--systray") Run(1);
                     else Run(0);
                 }
-                catch { }
+                // A failure at start or one that leaves the message loop ends the program with its message.
+                catch (Exception x) { MessageBox.Show(x.Message, assemblyName, MessageBoxButtons.OK, MessageBoxIcon.Error); }
             }
         }
 
