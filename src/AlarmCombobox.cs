@@ -33,15 +33,15 @@ namespace myreminders
 		public AlarmCombobox(System.ComponentModel.IContainer container)
 		{
 			container.Add(this);
-			initCeva();
+			initCombo();
 		}
 		public AlarmCombobox() 
 		{
-			initCeva();
+			initCombo();
 		}
 		public AlarmCombobox(DateTime dt) 
 		{
-			initCeva();
+			initCombo();
 			_dt = dt;
 		}
 
@@ -67,10 +67,10 @@ namespace myreminders
 				selValue = value;
 			}
 		}
-		private void initCeva()
+		private void initCombo()
 		{
-			this.Leave += new EventHandler(this.MemCombo_Leave);
-			this.GotFocus += new EventHandler(this.MemCombo_GotFocus);
+			this.Leave += new EventHandler(this.AlarmCombobox_Leave);
+			this.GotFocus += new EventHandler(this.AlarmCombobox_GotFocus);
 
 			// msgBalloon
 			mb = new MessageBalloon(this);
@@ -153,7 +153,7 @@ namespace myreminders
 			return base.ProcessKeyMessage(ref m);
 		}
 
-		private void MemCombo_Leave(object sender, System.EventArgs e)
+		private void AlarmCombobox_Leave(object sender, System.EventArgs e)
 		{
 			TimeBefore tb = TimeBefore.Parse(this.Text);
 		
@@ -209,7 +209,7 @@ namespace myreminders
 			{
 			}
 		}
-		private void MemCombo_GotFocus(object sender, System.EventArgs e)
+		private void AlarmCombobox_GotFocus(object sender, System.EventArgs e)
 		{
 			if(mb != null)
 				mb.Hide();
@@ -239,16 +239,16 @@ namespace myreminders
 		public void FillTimeBefore()
 		{
 			this.Items.Clear();
-			DateTime tCool = _dt - ((TimeBefore)tbOpt[0]).ToTimeSpan();
+			DateTime alarmTime = _dt - ((TimeBefore)tbOpt[0]).ToTimeSpan();
 			int idx = 0;
-			while(tCool > DateTime.Now)
+			while(alarmTime > DateTime.Now)
 			{
 				this.Items.Add(tbOpt[idx]);
 				idx = idx + 1;
 				// Stops after the last preset so the index never runs past the list.
 				if(idx >= tbOpt.Count)
 					return;
-				tCool = _dt - ((TimeBefore)tbOpt[idx]).ToTimeSpan();
+				alarmTime = _dt - ((TimeBefore)tbOpt[idx]).ToTimeSpan();
 			}
 			
 		}

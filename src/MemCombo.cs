@@ -24,17 +24,17 @@ namespace myreminders
         public MemCombo (System.ComponentModel.IContainer container)
         {
             container.Add(this);
-            initCeva();
+            initCombo();
         }
 
         public MemCombo()
         {
-            initCeva();
+            initCombo();
         }
 
         public MemCombo(DateTime dt)
         {
-            initCeva();
+            initCombo();
             _dt = dt;
         }
 
@@ -45,7 +45,7 @@ namespace myreminders
         }
         private DateTime _dt;
 
-        private void initCeva()
+        private void initCombo()
         {
             //add event handlers
             this.Leave +=new EventHandler(MemCombo_Leave);
@@ -170,14 +170,14 @@ namespace myreminders
         public void FillTimeBefore( DateTime dt )
         {
             this.Items.Clear();
-            DateTime now = dt - ((TimeBefore)tbOpt[0]).ToTimeSpan();
+            DateTime alarmTime = dt - ((TimeBefore)tbOpt[0]).ToTimeSpan();
             int i=0;
-            while ( now > DateTime.Now )
+            while ( alarmTime > DateTime.Now )
             {
                 this.Items.Add( (TimeBefore)tbOpt[i] );
                 if( ( ++i ) >= tbOpt.Count )
                     break;
-                now = dt - ((TimeBefore)tbOpt[i]).ToTimeSpan();
+                alarmTime = dt - ((TimeBefore)tbOpt[i]).ToTimeSpan();
             }
             // Example: an event 40 minutes away keeps 1 to 30 minutes, six items, and index 2
             // selects 10 minutes. With zero or one item the index is -1, nothing is selected and
