@@ -75,13 +75,13 @@ namespace myreminders
 		{
 			// to pass the VS designer.
 		}
-		public MainForm(int i) : base()
+		public MainForm(int goToSysTray) : base()
 		{
 			InitializeComponent();
 			myInitRoutine();
 			setBtnImages();
-			isGoneToSysTray = i;
-			myStart(i);
+			isGoneToSysTray = goToSysTray;
+			myStart(goToSysTray);
 		}
 		
         private void setBtnImages()
@@ -116,9 +116,9 @@ namespace myreminders
             }
             al.Clear(); 
         }
-        private void myStart(int i)
+        private void myStart(int goToSysTray)
 		{
-			if (i!=1) myShow();
+			if (goToSysTray!=1) myShow();
 		}
          public void myInitRoutine()
 		{
@@ -400,7 +400,7 @@ namespace myreminders
 			// 
 			this.menuRestore.Index = 0;
 			this.menuRestore.Text = "Restore";
-			this.menuRestore.Click += new System.EventHandler(this.menuItem2_Click);
+			this.menuRestore.Click += new System.EventHandler(this.menuRestore_Click);
 			// 
 			// menuItem3
 			// 
@@ -411,7 +411,7 @@ namespace myreminders
 			// 
 			this.menuClose.Index = 2;
 			this.menuClose.Text = "Exit";
-			this.menuClose.Click += new System.EventHandler(this.menuItem1_Click);
+			this.menuClose.Click += new System.EventHandler(this.menuClose_Click);
 			// 
 			// btnMinimize
 			// 
@@ -884,20 +884,20 @@ namespace myreminders
 			System.IO.Stream pt=myAssembly.GetManifestResourceStream("myreminders.Images.btnDeletePressed.bmp");
 			Bitmap dTmp=new Bitmap(pt);
 			// Add delete button column
-			DataGridButtonColumn cTextbox3 = new DataGridButtonColumn(6,bTmp,dTmp);
-			cTextbox3.MappingName = "Delete";
-			cTextbox3.HeaderText = "";
-			cTextbox3.CellButtonClicked +=new DataGridCellButtonClickEventHandler(dgBtnDeleteColumn_CellButtonClicked);
-			cTextbox3.Width = 28;
+			DataGridButtonColumn deleteColumn = new DataGridButtonColumn(6,bTmp,dTmp);
+			deleteColumn.MappingName = "Delete";
+			deleteColumn.HeaderText = "";
+			deleteColumn.CellButtonClicked +=new DataGridCellButtonClickEventHandler(dgBtnDeleteColumn_CellButtonClicked);
+			deleteColumn.Width = 28;
 			// indicator for being clickable
-			cTextbox3.TextBox.Cursor=Cursors.Hand;
-			ts1.GridColumnStyles.Add(cTextbox3);
+			deleteColumn.TextBox.Cursor=Cursors.Hand;
+			ts1.GridColumnStyles.Add(deleteColumn);
 			// Added once all its columns are in, so Mono lays out Status and Delete from the start.
 			dg.TableStyles.Add(ts1);
 			
 			// attach events for button
-			dg.MouseDown+=new MouseEventHandler(cTextbox3.HandleMouseDown);
-			dg.MouseUp+=new MouseEventHandler(cTextbox3.HandleMouseUp);
+			dg.MouseDown+=new MouseEventHandler(deleteColumn.HandleMouseDown);
+			dg.MouseUp+=new MouseEventHandler(deleteColumn.HandleMouseUp);
 
 
 			// recalculate the column size based on the number of columns
@@ -1282,7 +1282,7 @@ namespace myreminders
 		{
 			myShow();
 		 }
-		private void menuItem1_Click(object sender, System.EventArgs e)
+		private void menuClose_Click(object sender, System.EventArgs e)
 		{
 			saveReminders();
 			this.Close();
@@ -1298,7 +1298,7 @@ namespace myreminders
 		{
 			this.Hide();
 		}
-		private void menuItem2_Click(object sender, System.EventArgs e)
+		private void menuRestore_Click(object sender, System.EventArgs e)
 		{
 			myShow();
 		}

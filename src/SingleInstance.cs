@@ -64,15 +64,15 @@ namespace myreminders
                 }
         }
 
-        static void Run(int hau)
+        static void Run(int goToSysTray)
         {
-            using (MainForm mainForm = new MainForm(hau))
+            using (MainForm mainForm = new MainForm(goToSysTray))
             {
                 IMessageFilter tmf = new ThreadMessageFilter(mainForm);
                 Application.AddMessageFilter(tmf);
                 try
                 {
-                    if (hau == 0){
+                    if (goToSysTray == 0){
                         mainForm.WindowState = FormWindowState.Normal;
                         mainForm.Show();
                         mainForm.Activate();

@@ -105,7 +105,7 @@ namespace myreminders.Tests
             MainForm f = new MainForm(0);
             bool iconGone = false;
             Ui.Field<NotifyIcon>(f, "notifyIcon1").Disposed += delegate { iconGone = true; };
-            Ui.Click(f, "menuItem1_Click");
+            Ui.Click(f, "menuClose_Click");
             Assert.True(File.Exists(Ui.RemindersFile(appData)));
             // Left to its finalizer, the icon held the ended program for some forty seconds.
             Assert.True(iconGone);
