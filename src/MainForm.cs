@@ -37,8 +37,8 @@ namespace myreminders
 		#region Member Objects
 		private AlarmCombobox alarmCB;
 		private System.Data.DataSet ds;
-		private System.Windows.Forms.TextBox r;
-		private LimitedDateTimePicker dt;
+		private System.Windows.Forms.TextBox txtInfo;
+		private LimitedDateTimePicker dtpDate;
 		private System.Windows.Forms.DataGrid dg;
 		private System.Windows.Forms.Button btnUndo;
 		private System.Windows.Forms.Button btnRedo;
@@ -136,7 +136,7 @@ namespace myreminders
 
 			// The new-reminder date starts one hour ahead, past the five-minute minimum enforced
 			// by setMinSelectDateTime.
-			dt.Value = DateTime.Now + new TimeSpan(1,0,0);
+			dtpDate.Value = DateTime.Now + new TimeSpan(1,0,0);
 
 			// alarmCB initialization
 			alarmCB = new AlarmCombobox();
@@ -174,7 +174,7 @@ namespace myreminders
 
 			// Each date change recomputes the minimum allowed time, because the limit depends on
 			// whether the chosen day is today.
-			dt.ValueChanged+=new EventHandler(setMinSelectDateTime);
+			dtpDate.ValueChanged+=new EventHandler(setMinSelectDateTime);
 			// set limiting min values for date picker
 			setMinSelectDateTime();
 			
@@ -221,8 +221,8 @@ namespace myreminders
 			System.Resources.ResourceManager resources = new System.Resources.ResourceManager(typeof(MainForm));
 			this.btnClose = new System.Windows.Forms.Button();
 			this.btnAdd = new System.Windows.Forms.Button();
-			this.r = new System.Windows.Forms.TextBox();
-			this.dt = new LimitedDateTimePicker();
+			this.txtInfo = new System.Windows.Forms.TextBox();
+			this.dtpDate = new LimitedDateTimePicker();
 			this.dg = new System.Windows.Forms.DataGrid();
 			this.btnUndo = new System.Windows.Forms.Button();
 			this.btnRedo = new System.Windows.Forms.Button();
@@ -279,24 +279,24 @@ namespace myreminders
 			this.btnAdd.TabIndex = 5;
 			this.btnAdd.Click += new System.EventHandler(this.btnAdd_Click);
 			// 
-			// r
+			// txtInfo
 			// 
-			this.r.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
-			this.r.Location = new System.Drawing.Point(21, 99);
-			this.r.Name = "r";
-			this.r.Size = new System.Drawing.Size(150, 20);
-			this.r.TabIndex = 1;
-			this.r.Text = "";
+			this.txtInfo.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
+			this.txtInfo.Location = new System.Drawing.Point(21, 99);
+			this.txtInfo.Name = "txtInfo";
+			this.txtInfo.Size = new System.Drawing.Size(150, 20);
+			this.txtInfo.TabIndex = 1;
+			this.txtInfo.Text = "";
 			// 
-			// dt
+			// dtpDate
 			// 
-			this.dt.CustomFormat = "yyyy-MM-dd";
-			this.dt.Format = System.Windows.Forms.DateTimePickerFormat.Custom;
-			this.dt.Location = new System.Drawing.Point(204, 99);
-			this.dt.Name = "dt";
-			this.dt.Size = new System.Drawing.Size(94, 20);
-			this.dt.TabIndex = 2;
-			this.dt.ValueChanged += new System.EventHandler(this.onEventDateChanged);
+			this.dtpDate.CustomFormat = "yyyy-MM-dd";
+			this.dtpDate.Format = System.Windows.Forms.DateTimePickerFormat.Custom;
+			this.dtpDate.Location = new System.Drawing.Point(204, 99);
+			this.dtpDate.Name = "dtpDate";
+			this.dtpDate.Size = new System.Drawing.Size(94, 20);
+			this.dtpDate.TabIndex = 2;
+			this.dtpDate.ValueChanged += new System.EventHandler(this.onEventDateChanged);
 			// 
 			// dg
 			// 
@@ -626,8 +626,8 @@ namespace myreminders
 			this.Controls.Add(this.btnRedo);
 			this.Controls.Add(this.btnUndo);
 			this.Controls.Add(this.dg);
-			this.Controls.Add(this.dt);
-			this.Controls.Add(this.r);
+			this.Controls.Add(this.dtpDate);
+			this.Controls.Add(this.txtInfo);
 			this.Controls.Add(this.btnAdd);
 			this.Controls.Add(this.btnClose);
 			this.Controls.Add(this.label7);
@@ -1125,9 +1125,9 @@ namespace myreminders
 			// will show Expired.
 			if(alarmCB.ValidateTime()==false) 
 				alarmCB.ShowBalloon("Expired alarm","Alarm time is before current time. The alarm will be entered expired");
-			string info=r.Text;
+			string info=txtInfo.Text;
 			if(info=="") info="General Reminder";
-			string dd=dt.Text;
+			string dd=dtpDate.Text;
 			string hh=""+dtpTime.Value.Hour;
 			string mm=""+dtpTime.Value.Minute;
 
@@ -1166,8 +1166,8 @@ namespace myreminders
 				MessageBox.Show(ex.StackTrace);
 			}
 			// all is good, clear the reminder field
-			r.Text="";
-			r.Focus();
+			txtInfo.Text="";
+			txtInfo.Focus();
 		}
 		private void btnUndo_Click(object sender, System.EventArgs e)
 		{
@@ -1405,7 +1405,7 @@ namespace myreminders
 		{
 			try
 			{
-				return new DateTime(dt.Value.Year, dt.Value.Month, dt.Value.Day, dtpTime.Value.Hour, dtpTime.Value.Minute, 0);
+				return new DateTime(dtpDate.Value.Year, dtpDate.Value.Month, dtpDate.Value.Day, dtpTime.Value.Hour, dtpTime.Value.Minute, 0);
 			} catch(Exception)
 			{
 				return DateTime.Now + new TimeSpan(0,5,0); // five mins later
@@ -1450,7 +1450,7 @@ namespace myreminders
 		{
 			// One minute is added so the partial current minute counts toward the display.
 			// Example: an event at 10:00 with now at 9:58:30 gives 2:30, shown as 2 minutes.
-			TimeSpan ts = new DateTime(dt.Value.Year, dt.Value.Month, dt.Value.Day, dtpTime.Value.Hour, dtpTime.Value.Minute, 0).AddMinutes(1) - DateTime.Now;
+			TimeSpan ts = new DateTime(dtpDate.Value.Year, dtpDate.Value.Month, dtpDate.Value.Day, dtpTime.Value.Hour, dtpTime.Value.Minute, 0).AddMinutes(1) - DateTime.Now;
 			return string.Format("{0} days, {1} hours, {2} minutes from now",ts.Days,ts.Hours,ts.Minutes);
 		}
 		private void setMinSelectDateTime()
@@ -1459,11 +1459,11 @@ namespace myreminders
 			// show: a value change that calls this again within the minute sets the same limit.
 			DateTime min=DateTime.Now+new TimeSpan(0,5,0);
 			min=new DateTime(min.Ticks-min.Ticks%TimeSpan.TicksPerMinute);
-			dt.MinDate=min;
+			dtpDate.MinDate=min;
 
-			// if the dt datepicker is on a future day, any time is allowed
+			// if the dtpDate date picker is on a future day, any time is allowed
 			// otherwise min time = current time plus 5 minutes
-			if( dt.Value.Date > DateTime.Now.Date )
+			if( dtpDate.Value.Date > DateTime.Now.Date )
 			{
 				// set an arbitrary time here, window will use the last/default value
 				dtpTime.MinDate = new DateTime(1900,1,1,0,0,0);

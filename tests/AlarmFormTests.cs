@@ -42,7 +42,7 @@ namespace myreminders.Tests
                 AlarmForm af;
                 ShowSeedAlarm(f, out af);
                 Ui.Click(af, "btnOk_Click");
-                Ui.Field<TextBox>(f, "r").Focus();
+                Ui.Field<TextBox>(f, "txtInfo").Focus();
                 Assert.Equal("Two", Ui.Reminders(f).Rows[0]["Info"]);
             }
         }

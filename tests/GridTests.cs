@@ -58,7 +58,7 @@ namespace myreminders.Tests
                     Assert.True(dg.PreProcessMessage(ref m));
                 }
                 Assert.NotSame(dg, f.ActiveControl);
-                Ui.Field<TextBox>(f, "r").Focus();
+                Ui.Field<TextBox>(f, "txtInfo").Focus();
                 Assert.Equal("", Infos(f));
                 Ui.Click(f, "btnUndo_Click");
                 Assert.Equal("Sample reminder|Active;", Infos(f));
@@ -180,7 +180,7 @@ namespace myreminders.Tests
                 Ui.Call(f, "MainForm_KeyDown", f, ctrlZ);
                 // Its character would reach the Info box, which takes it as typing in a row.
                 Assert.True(ctrlZ.SuppressKeyPress);
-                Ui.Field<TextBox>(f, "r").Focus();
+                Ui.Field<TextBox>(f, "txtInfo").Focus();
                 Assert.Equal("Sample reminder|Active;", Infos(f));
             }
         }

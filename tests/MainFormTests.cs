@@ -67,7 +67,7 @@ namespace myreminders.Tests
                     Ui.Key(dtpTime, key);
                 Assert.True((DateTime)Ui.Call(f, "getEventDate") >= DateTime.Now.AddMinutes(4));
                 // The date as its calendar sets it, which also sets the limits again.
-                DateTimePicker dt = Ui.Field<DateTimePicker>(f, "dt");
+                DateTimePicker dt = Ui.Field<DateTimePicker>(f, "dtpDate");
                 dt.Value = DateTime.Now;
                 Assert.True(dt.Value >= DateTime.Now.AddMinutes(4));
             }

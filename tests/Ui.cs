@@ -53,8 +53,8 @@ namespace myreminders.Tests
         /// <summary>Fills the new-reminder fields and presses Add.</summary>
         public static void Add(MainForm f, string info, DateTime when, TimeBefore lead)
         {
-            Field<TextBox>(f, "r").Text = info;
-            Field<DateTimePicker>(f, "dt").Value = when;
+            Field<TextBox>(f, "txtInfo").Text = info;
+            Field<DateTimePicker>(f, "dtpDate").Value = when;
             Field<DateTimePicker>(f, "dtpTime").Value = when;
             AlarmCombobox alarmCB = Field<AlarmCombobox>(f, "alarmCB");
             alarmCB.Value = lead;
