@@ -814,8 +814,8 @@ namespace myreminders
 				myStream.Close();
 			}
 			// Add Status and delete columns
-			((System.Data.DataColumnCollection) ds.Tables["reminder"].Columns).Add("Status");
-			((System.Data.DataColumnCollection) ds.Tables["reminder"].Columns).Add("Delete");
+			ds.Tables["reminder"].Columns.Add("Status");
+			ds.Tables["reminder"].Columns.Add("Delete");
 
 			// Set before the grid binds, as Mono lays out its rows then, the new row included.
 			CurrencyManager currencyManager1 = (CurrencyManager)this.BindingContext[ds,"reminder"];
@@ -1092,7 +1092,7 @@ namespace myreminders
 			// A state captured from an empty table is stored as the "(null)" marker. Loading it
 			// leaves the table empty.
 			if(tmp.getState().CompareTo("(null)")==0) return;
-			lastState=(SState) tmp;
+			lastState=tmp;
 			readReminders(new StringReader(tmp.getState()));
 		}
 		private void readReminders(TextReader reader)
@@ -1386,11 +1386,11 @@ namespace myreminders
 			if(ds.Tables[0].Rows.Count>0)
 			{
 				// we need to remove the status column because this is a custom non-xml column
-				((System.Data.DataColumnCollection) ds.Tables[0].Columns).Remove("Status");
-				((System.Data.DataColumnCollection) ds.Tables[0].Columns).Remove("Delete");
+				ds.Tables[0].Columns.Remove("Status");
+				ds.Tables[0].Columns.Remove("Delete");
 				ds.WriteXml(filepath);
-				((System.Data.DataColumnCollection) ds.Tables[0].Columns).Add("Delete");
-				((System.Data.DataColumnCollection) ds.Tables[0].Columns).Add("Status");
+				ds.Tables[0].Columns.Add("Delete");
+				ds.Tables[0].Columns.Add("Status");
 
 				// Update the status after remove and add back
 				updateReminderStatus();
@@ -1548,11 +1548,11 @@ namespace myreminders
 				if(ds.Tables[0].Rows.Count>0)
 				{
 					// we need to remove the status column because this is a custom non-xml column
-					((System.Data.DataColumnCollection) ds.Tables[0].Columns).Remove("Status");
-					((System.Data.DataColumnCollection) ds.Tables[0].Columns).Remove("Delete");
+					ds.Tables[0].Columns.Remove("Status");
+					ds.Tables[0].Columns.Remove("Delete");
 					ds.WriteXml(generalfilename);
-					((System.Data.DataColumnCollection) ds.Tables[0].Columns).Add("Delete");
-					((System.Data.DataColumnCollection) ds.Tables[0].Columns).Add("Status");
+					ds.Tables[0].Columns.Add("Delete");
+					ds.Tables[0].Columns.Add("Status");
 
 					// Update the status after remove and add back
 					updateReminderStatus();

@@ -174,7 +174,7 @@ namespace myreminders
             int i=0;
             while ( alarmTime > DateTime.Now )
             {
-                this.Items.Add( (TimeBefore)tbOpt[i] );
+                this.Items.Add( tbOpt[i] );
                 if( ( ++i ) >= tbOpt.Count )
                     break;
                 alarmTime = dt - ((TimeBefore)tbOpt[i]).ToTimeSpan();

@@ -198,7 +198,7 @@ namespace myreminders
             CreateParams cParams =new CreateParams();
             cParams.ClassName=TOOLTIPS_CLASS;
             cParams.Caption=""; // Mono needs a window text
-            cParams.Style=(int) (WS_POPUP |TTS_ALWAYSTIP | TTS_BALLOON | TTS_NOPREFIX |TTS_CLOSE);
+            cParams.Style=WS_POPUP |TTS_ALWAYSTIP | TTS_BALLOON | TTS_NOPREFIX |TTS_CLOSE;
             m_tool.CreateHandle(cParams);
             this.ti = new TOOLINFO();
             this.ti.cbSize = Marshal.SizeOf( this.ti );
