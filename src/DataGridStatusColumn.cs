@@ -78,8 +78,7 @@ namespace myreminders
 
 		protected override System.Drawing.Size GetPreferredSize(Graphics g, object Value)
 		{
-			Size s = new Size(75, 16);
-			return s;
+			return new Size(75, 16);
 		}
 
 		protected override void Paint(Graphics g, Rectangle Bounds, CurrencyManager Source, int RowNum)

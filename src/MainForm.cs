@@ -1049,13 +1049,10 @@ namespace myreminders
 					string inf=ds.Tables[0].Rows[i]["Info"].ToString();
 					string d=ds.Tables[0].Rows[i]["Date"].ToString();
 					string tim=ds.Tables[0].Rows[i]["Time"].ToString();
-					string atb=ds.Tables[0].Rows[i]["ATB"].ToString();
-					string tempStr = d + " " + tim;
 
-					DateTime date=System.DateTime.Parse(tempStr);
+					DateTime date=System.DateTime.Parse(d + " " + tim);
 					new AlarmForm().afShow(date,inf,i,this);
 					ds.Tables[0].Rows[i]["Viewed"] = "true";
-					isViewed = true;
 				}
 			}
 		}
@@ -1324,9 +1321,7 @@ namespace myreminders
 				// The result is the time left until the alarm moment, not until the event. For an
 				// event at 10:00 with a 15 minute lead and now at 9:40, this is 10:00 - 9:55 = 5
 				// minutes. A negative value means the alarm moment has passed.
-				TimeSpan minutes=tmp.Subtract(nowTime.Add(tmpSpan));
-
-				return  minutes;
+				return tmp.Subtract(nowTime.Add(tmpSpan));
 			} catch { // exception would have been thrown when invalid entry has been validated
 				return TimeSpan.Zero;
 			}
@@ -1334,13 +1329,11 @@ namespace myreminders
 
 		private TimeSpan getDiffMinutes(int rowIndex)
 		{
-			int i=rowIndex;
 			// get the event and edit dates
-			string date=ds.Tables[0].Rows[i]["Date"].ToString();
-			string time=ds.Tables[0].Rows[i]["Time"].ToString();
-			string atb=ds.Tables[0].Rows[i]["ATB"].ToString();
-			string tempStr = date + " " + time;
-			DateTime eventDateTime=DateTime.Parse(tempStr); 
+			string date=ds.Tables[0].Rows[rowIndex]["Date"].ToString();
+			string time=ds.Tables[0].Rows[rowIndex]["Time"].ToString();
+			string atb=ds.Tables[0].Rows[rowIndex]["ATB"].ToString();
+			DateTime eventDateTime=DateTime.Parse(date + " " + time); 
 			TimeSpan ts=TimeBefore.Parse(atb).ToTimeSpan();
 
 			// This uses the same formula as the overload above, but the lead comes from TimeBefore
@@ -1350,20 +1343,19 @@ namespace myreminders
 
 		private bool updateReminderStatus(int rowIndex)
 		{
-			int i=rowIndex;
-			TimeSpan ts=getDiffMinutes(i);
+			TimeSpan ts=getDiffMinutes(rowIndex);
 			// A zero span is what the string overload returns on a parse failure, so such rows
 			// keep their previous status. A row whose alarm falls exactly on this instant is
 			// treated the same way.
 			if(ts!=TimeSpan.Zero)
 				if(ts.TotalMinutes<=0)
 				{
-					ds.Tables[0].Rows[i]["Status"]="Expired";
+					ds.Tables[0].Rows[rowIndex]["Status"]="Expired";
 					btnDeleteExpired.Enabled=true;
 					return false;
 				} else
 				{
-					ds.Tables[0].Rows[i]["Status"]="Active";
+					ds.Tables[0].Rows[rowIndex]["Status"]="Active";
 					return true;
 				}
 			return true;

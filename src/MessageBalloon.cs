@@ -283,9 +283,7 @@ namespace myreminders
             }
 
             // x goes in the low word and y in the high word, as TTM_TRACKPOSITION expects.
-            int loword= this.MAKELONG(x,y);
-            IntPtr xy= new System.IntPtr( loword );
-            SendMessage(m_tool.Handle, TTM_TRACKPOSITION, 0, xy);
+            SendMessage(m_tool.Handle, TTM_TRACKPOSITION, 0, new System.IntPtr( this.MAKELONG(x,y) ));
         }
 
         /// <summary>

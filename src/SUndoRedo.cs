@@ -33,15 +33,13 @@ namespace myreminders
         public object undo(object currentState) {
             if( ust.Count==0 ) return null;
 		    rst.Push( currentState );
-		    object oldstate= ust.Pop();
-		    return oldstate;
+		    return ust.Pop();
 	    }
 
         public object redo(object currentState) {
             if( rst.Count==0 ) return null;
 		    ust.Push( currentState );
-		    object oldstate= rst.Pop();
-		    return oldstate;
+		    return rst.Pop();
 	    }
 
         public int UCount() {

@@ -107,8 +107,7 @@ namespace myreminders
 
 		public TimeBefore Clone()
 		{
-			TimeBefore tb = new TimeBefore( n, unitcode );
-			return tb;
+			return new TimeBefore( n, unitcode );
 		}
     }
 }
